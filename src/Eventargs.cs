@@ -1,0 +1,7 @@
+namespace UHDBDCheckTool
+{
+    /// <summary>
+    /// Carries the chosen category, which may be None.
+    /// </summary>
+    public delegate void SelectItemEventHandle(CheckItemControlEnum item);
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Resources;
+
+namespace UHDBDCheckTool
+{
+    /// <summary>
+    /// MainWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class MainWindow : CustomWindowBase
+    {
+        /// <summary>
+        /// The manager is created with the window, so checks start from the constructor and stop in
+        /// OnClosed.
+        /// </summary>
+        private CheckManager _checkManager = new CheckManager();
+        public MainWindow()
+        {
+            InitializeComponent();
+            // Runs after InitializeComponent, once the named controls exist.
+            _checkManager.Start();
+        }
+
+        private void DesktopClose_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void DesktopMinimum_Click(object sender, RoutedEventArgs e)
+        {
+            this.WindowState = System.Windows.WindowState.Minimized;
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            // Shuts the manager down before base.OnClosed so the checks stop when the window
+            // closes.
+            _checkManager.ShutDown();
+            base.OnClosed(e);
+        }
+
+    }
+}
