@@ -15,11 +15,33 @@ namespace UHDBDCheckTool
         /// OnClosed.
         /// </summary>
         private CheckManager _checkManager = new CheckManager();
+        private CheckItemSelectorControl _selectorControl = new CheckItemSelectorControl();
+        private CheckItemControl _checkItemControl = new CheckItemControl();
         public MainWindow()
         {
             InitializeComponent();
             // Runs after InitializeComponent, once the named controls exist.
             _checkManager.Start();
+            _selectorControl.SelectItemEvent = OnSelectItem;
+            _checkItemControl.SelectItemEvent = OnSelectItem;
+            content.Content = _selectorControl;
+        }
+
+        /// <summary>
+        /// A format shows its check list; None, from the list's Back button, shows the format
+        /// choice again and keeps the rows.
+        /// </summary>
+        private void OnSelectItem(CheckItemControlEnum item)
+        {
+            _checkItemControl.CurItem = item;
+            if (item == CheckItemControlEnum.None)
+            {
+                content.Content = _selectorControl;
+            }
+            else
+            {
+                content.Content = _checkItemControl;
+            }
         }
 
         private void DesktopClose_Click(object sender, RoutedEventArgs e)
