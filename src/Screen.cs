@@ -275,12 +275,11 @@ namespace UHDBDCheckTool
         }
 
         /// <summary>
-        /// Uses reference identity, so two Screens that are Equal on the same monitor handle can
-        /// still hash differently.
+        /// Hashes the monitor handle, as Equals compares it.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_hMonitor.GetHashCode();
         }
 
         /// <summary>
@@ -304,8 +303,7 @@ namespace UHDBDCheckTool
             {
                 // visual is not connected to a presentation source
                 Window mainWindow = Application.Current.MainWindow;
-                // This fallback point is in raw screen pixels and is not divided by the scale.
-                loca = mainWindow.PointToScreen(new Point(mainWindow.Width * 0.5, mainWindow.Height * 0.5));
+                loca = ConvertFromDevicePixels(mainWindow.PointToScreen(new Point(mainWindow.Width * 0.5, mainWindow.Height * 0.5)));
             }
 
             return loca;
@@ -453,23 +451,25 @@ namespace UHDBDCheckTool
             // An auto-hidden taskbar takes no space, so the full virtual area is kept.
             if (Screen.IsAutoHide((Screen.AppBarStates)state))
                 return workingArea;
+            // The taskbar rectangle is in device pixels; the virtual area is in 96-DPI units.
+            Rect taskBar = ConvertFromDevicePixels(new Rect(abarData.rc.Left, abarData.rc.Top, abarData.rc.Right - abarData.rc.Left, abarData.rc.Bottom - abarData.rc.Top));
             switch (Screen.GetEdge(abarData.rc))
             {
                 case 0:
-                    // A left taskbar shifts the area right by its width; e.g. a 60-pixel bar makes
-                    // X 60 and removes 60 from the width.
-                    workingArea.X = (double)(abarData.rc.Right - abarData.rc.Left);
-                    workingArea.Width = workingArea.Width - workingArea.X;
+                    // A left taskbar shifts the area right by its width; e.g. a 60-unit bar adds
+                    // 60 to X and removes 60 from the width.
+                    workingArea.X = workingArea.X + taskBar.Width;
+                    workingArea.Width = workingArea.Width - taskBar.Width;
                     break;
                 case 2:
-                    workingArea.Width = workingArea.Width - (double)abarData.rc.Right + (double)abarData.rc.Left;
+                    workingArea.Width = workingArea.Width - taskBar.Width;
                     break;
                 case 1:
-                    workingArea.Y = (double)(abarData.rc.Bottom - abarData.rc.Top);
-                    workingArea.Height = workingArea.Height - workingArea.Y;
+                    workingArea.Y = workingArea.Y + taskBar.Height;
+                    workingArea.Height = workingArea.Height - taskBar.Height;
                     break;
                 case 3:
-                    workingArea.Height = workingArea.Height - (double)abarData.rc.Bottom + (double)abarData.rc.Top;
+                    workingArea.Height = workingArea.Height - taskBar.Height;
                     break;
             }
             return workingArea;
