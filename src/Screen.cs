@@ -287,26 +287,25 @@ namespace UHDBDCheckTool
         /// </summary>
         public static Point PointToNormalizedScreen(Visual visual, Point relToVisual)
         {
-            Point loca;
+            Point location;
             try
             {
-                loca = visual.PointToScreen(relToVisual);
+                location = visual.PointToScreen(relToVisual);
 
                 PresentationSource source = PresentationSource.FromVisual(visual);
-                double dpiX = source.CompositionTarget.TransformToDevice.M11;
-                double dpiY = source.CompositionTarget.TransformToDevice.M22;
-                Point newPoint = new Point(loca.X / dpiX, loca.Y / dpiY);
+                double scaleX = source.CompositionTarget.TransformToDevice.M11;
+                double scaleY = source.CompositionTarget.TransformToDevice.M22;
 
-                return newPoint;
+                return new Point(location.X / scaleX, location.Y / scaleY);
             }
             catch (InvalidOperationException)
             {
                 // visual is not connected to a presentation source
                 Window mainWindow = Application.Current.MainWindow;
-                loca = ConvertFromDevicePixels(mainWindow.PointToScreen(new Point(mainWindow.Width * 0.5, mainWindow.Height * 0.5)));
+                location = ConvertFromDevicePixels(mainWindow.PointToScreen(new Point(mainWindow.Width * 0.5, mainWindow.Height * 0.5)));
             }
 
-            return loca;
+            return location;
         }
 
         #region Dpi
@@ -429,10 +428,10 @@ namespace UHDBDCheckTool
         public static Rect GetVirtualWorkArea(Rect windowBoundsRect)
         {
             Screen screen = Screen.FromRect(windowBoundsRect);
-            Rectangle bounds1 = new Rectangle((int)screen.Bounds.Left, (int)screen.Bounds.Top, (int)screen.Bounds.Width, (int)screen.Bounds.Height);
-            Rectangle bounds2 = new Rectangle((int)windowBoundsRect.Left, (int)windowBoundsRect.Top, (int)windowBoundsRect.Width, (int)windowBoundsRect.Height);
+            Rectangle screenBounds = new Rectangle((int)screen.Bounds.Left, (int)screen.Bounds.Top, (int)screen.Bounds.Width, (int)screen.Bounds.Height);
+            Rectangle windowBounds = new Rectangle((int)windowBoundsRect.Left, (int)windowBoundsRect.Top, (int)windowBoundsRect.Width, (int)windowBoundsRect.Height);
 
-            if (bounds1.Contains(bounds2))
+            if (screenBounds.Contains(windowBounds))
                 return screen.Bounds;
             // Covers every monitor, so a window spanning screens gets the combined area.
             var workingArea = new Rect(SystemParameters.VirtualScreenLeft, SystemParameters.VirtualScreenTop, SystemParameters.VirtualScreenWidth, SystemParameters.VirtualScreenHeight);
