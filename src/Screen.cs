@@ -443,10 +443,10 @@ namespace UHDBDCheckTool
             // in cbSize.
             abarData.cbSize = Marshal.SizeOf((object)abarData);
             abarData.hWnd = hwnd;
-            // Message 5 fills the taskbar rectangle and message 4 returns its auto-hide and
-            // always-on-top state.
-            Screen.SHAppBarMessage(5, ref abarData);
-            int state = (int)Screen.SHAppBarMessage(4, ref abarData);
+            // ABM_GETTASKBARPOS fills the taskbar rectangle and ABM_GETSTATE returns its auto-hide
+            // and always-on-top state.
+            Screen.SHAppBarMessage((int)ABMsg.ABM_GETTASKBARPOS, ref abarData);
+            int state = (int)Screen.SHAppBarMessage((int)ABMsg.ABM_GETSTATE, ref abarData);
             // An auto-hidden taskbar takes no space, so the full virtual area is kept.
             if (Screen.IsAutoHide((Screen.AppBarStates)state))
                 return workingArea;
@@ -454,20 +454,20 @@ namespace UHDBDCheckTool
             Rect taskBar = ConvertFromDevicePixels(new Rect(abarData.rc.Left, abarData.rc.Top, abarData.rc.Right - abarData.rc.Left, abarData.rc.Bottom - abarData.rc.Top));
             switch (Screen.GetEdge(abarData.rc))
             {
-                case 0:
+                case (int)ABEdge.ABE_LEFT:
                     // A left taskbar shifts the area right by its width; e.g. a 60-unit bar adds
                     // 60 to X and removes 60 from the width.
                     workingArea.X = workingArea.X + taskBar.Width;
                     workingArea.Width = workingArea.Width - taskBar.Width;
                     break;
-                case 2:
+                case (int)ABEdge.ABE_RIGHT:
                     workingArea.Width = workingArea.Width - taskBar.Width;
                     break;
-                case 1:
+                case (int)ABEdge.ABE_TOP:
                     workingArea.Y = workingArea.Y + taskBar.Height;
                     workingArea.Height = workingArea.Height - taskBar.Height;
                     break;
-                case 3:
+                case (int)ABEdge.ABE_BOTTOM:
                     workingArea.Height = workingArea.Height - taskBar.Height;
                     break;
             }
@@ -480,20 +480,20 @@ namespace UHDBDCheckTool
         }
 
         /// <summary>
-        /// Returns 0 left, 1 top, 2 right, 3 bottom, judged only by the rectangle's shape and
+        /// Returns the ABEdge value of the side the rectangle lies on, judged only by its shape and
         /// position.
         /// </summary>
         public static int GetEdge(RECT rc)
         {
             int screenEdge = -1;
             if (rc.Top == rc.Left && rc.Bottom > rc.Right)
-                screenEdge = 0;
+                screenEdge = (int)ABEdge.ABE_LEFT;
             else if (rc.Top == rc.Left && rc.Bottom < rc.Right)
-                screenEdge = 1;
+                screenEdge = (int)ABEdge.ABE_TOP;
             else if (rc.Top > rc.Left)
-                screenEdge = 3;
+                screenEdge = (int)ABEdge.ABE_BOTTOM;
             else
-                screenEdge = 2;
+                screenEdge = (int)ABEdge.ABE_RIGHT;
             return screenEdge;
         }
         #endregion
