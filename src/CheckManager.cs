@@ -58,8 +58,7 @@ namespace UHDBDCheckTool
             {
                 if(_results.ContainsKey(item.Type))
                 {
-                    bool ret = _results[item.Type];
-                    item.SetResult(ret);
+                    item.SetResult(_results[item.Type]);
                     return;
                 }
             }
