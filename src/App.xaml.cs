@@ -22,8 +22,8 @@ namespace UHDBDCheckTool
             app.Init();
             app.InitializeComponent();
 
-            var callingAssembly = Assembly.GetExecutingAssembly();
-            var filename = Path.GetFileNameWithoutExtension(callingAssembly.ManifestModule.ScopeName);
+            var executingAssembly = Assembly.GetExecutingAssembly();
+            var filename = Path.GetFileNameWithoutExtension(executingAssembly.ManifestModule.ScopeName);
             ResourceDictionary resourceDict = new ResourceDictionary();
             // The pack URI is built from the running module's name, so renaming the executable
             // still finds the string dictionary.

@@ -39,7 +39,7 @@ namespace UHDBDCheckTool
         private CheckItemEnum _type = CheckItemEnum.None;
         private SolidColorBrush _resultBrush = null;
         public string _checkResult = StringTranslator.GetString("CheckResult_Checking");
-        private bool _bRresult = false;
+        private bool _bResult = false;
         private bool _checkFinish = false;
         #endregion
         #region Construction
@@ -85,7 +85,7 @@ namespace UHDBDCheckTool
         }
         public bool BResult
         {
-            get { return _bRresult; }
+            get { return _bResult; }
         }
         public bool CheckFinish
         {
@@ -104,7 +104,7 @@ namespace UHDBDCheckTool
         {
             get
             {
-                return GetResult(); ;
+                return GetResult();
             }
         }
         #endregion
@@ -172,7 +172,7 @@ namespace UHDBDCheckTool
             // values when this method returns.
             Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
             {
-                _bRresult = result;
+                _bResult = result;
                 _checkResult = result ? StringTranslator.GetString("CheckResult_Success") : StringTranslator.GetString("CheckResult_Failed");
                 if (result)
                 {

@@ -20,13 +20,13 @@ namespace UHDBDCheckTool
         /// </summary>
         public string Translate(string s, string SearchPrefix)
         {
-            string tanslatedString = GetString(SearchPrefix + s);
+            string translatedString = GetString(SearchPrefix + s);
 
-            if (tanslatedString == (SearchPrefix + s))
+            if (translatedString == (SearchPrefix + s))
             {
-                tanslatedString = s;
+                translatedString = s;
             }
-            return tanslatedString;	
+            return translatedString;	
         }
 
         public static string GetString(string s)
